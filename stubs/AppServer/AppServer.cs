@@ -162,7 +162,7 @@ namespace AppServer
         {
             LorvebexService.IdleSeconds = idleSeconds;
             ServiceHost host = new ServiceHost(typeof(LorvebexService));
-            host.AddServiceEndpoint(typeof(IKNmLorvebexWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IKNmLorvebexWCF");
+            host.AddServiceEndpoint(typeof(IKNmLorvebexWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + port + "/IKNmLorvebexWCF");
             host.Open();
             return host;
         }
