@@ -7,7 +7,7 @@ namespace KNmLorvebexBD
     [Guid("3121E8D8-D3D1-4EC1-B2C3-723E13742DFF")]
     public interface IKNmLorvebex
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

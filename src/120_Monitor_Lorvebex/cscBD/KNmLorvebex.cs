@@ -21,15 +21,15 @@ namespace KNmLorvebexBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_Servidor;
+        string g_Puerto;
 
         public KNmLorvebex() { }
 
         #region"Inicialización Appserver"
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Puerto);
             int lnValue = this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (lnValue == 1)
             {
@@ -491,11 +491,11 @@ namespace KNmLorvebexBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<KNmLorvebexBD.ServiceReference.IKNmLorvebexWCF>(valueA, valueB).Channel;
+            g_Servidor = pStServidor;
+            g_Puerto = pStPuerto;
+            com = new ServiceWrapper<ServiceReference.IKNmLorvebexWCF>(pStServidor, pStPuerto).Channel;
         }
 
         #region "Alertas"
