@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 
-using System.Net.NetworkInformation;
-using Microsoft.Win32;
 using KactusDiscovery;
 
 namespace KNmLorvebexBD
