@@ -102,7 +102,7 @@ namespace KNmLorvebexBD
                 Params = "";
             }
             object[] g_Matrix;
-            if ((Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 g_Matrix = (object[])Params;
             }
@@ -259,7 +259,6 @@ namespace KNmLorvebexBD
             try
             {
                 com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
-                return;
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -411,10 +410,8 @@ namespace KNmLorvebexBD
         {
             try
             {
-                object[] arr;
-                arr = (object[])pArrPrograma;
                 object[] p_DatosOUT;
-                com.BuscarPathProgramaArreglo(arr, pStParams, pStTipUsua, pStCodUsua, out p_DatosOUT);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out p_DatosOUT);
                 pDataOUT = p_DatosOUT;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -439,11 +436,7 @@ namespace KNmLorvebexBD
         {
             try
             {
-                object[] p_DatosIN;
-                p_DatosIN = (object[])pDataIN;
-                int g_retorno;
-                g_retorno = com.GenerarRMT(p_DatosIN);
-                return g_retorno;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -467,9 +460,7 @@ namespace KNmLorvebexBD
         {            
             try
             {
-                object[] p_DatosIN;
-                p_DatosIN = (object[])pDataIN;                
-                com.AsignaEmpresa(p_DatosIN);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -520,11 +511,9 @@ namespace KNmLorvebexBD
         {
             try
             {
-                object[] p_DatosIN;
                 object[] p_DatosOUT;
                 int g_retorno;
-                p_DatosIN = (object[])pDataIN;
-                g_retorno = com.EjecutarSQL(p_DatosIN, out p_DatosOUT, out pStError);
+                g_retorno = com.EjecutarSQL((object[])pDataIN, out p_DatosOUT, out pStError);
                 pDataOUT = p_DatosOUT;
                 return g_retorno;
             }
@@ -535,22 +524,18 @@ namespace KNmLorvebexBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] p_DatosIN;
                 object[] p_DatosOUT;
                 int g_retorno;
-                p_DatosIN = (object[])pDataIN;
-                g_retorno = com.EjecutarSQL(p_DatosIN, out p_DatosOUT, out pStError);
+                g_retorno = com.EjecutarSQL((object[])pDataIN, out p_DatosOUT, out pStError);
                 pDataOUT = p_DatosOUT;
                 return g_retorno;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] p_DatosIN;
                 object[] p_DatosOUT;
                 int g_retorno;
-                p_DatosIN = (object[])pDataIN;
-                g_retorno = com.EjecutarSQL(p_DatosIN, out p_DatosOUT, out pStError);
+                g_retorno = com.EjecutarSQL((object[])pDataIN, out p_DatosOUT, out pStError);
                 pDataOUT = p_DatosOUT;
                 return g_retorno;
             }
