@@ -170,7 +170,7 @@ namespace AppServer
         static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8523;
-            double idleSeconds = args.Length > 1 ? double.Parse(args[1]) : 600;
+            double idleSeconds = args.Length > 1 ? double.Parse(args[1]) : LorvebexService.IdleSeconds;
             Start(port, idleSeconds);
             Console.WriteLine("Servidor de aplicaciones (stand-in) escuchando en net.tcp://localhost:" + port + "/IKNmLorvebexWCF");
             Thread.Sleep(Timeout.Infinite);
